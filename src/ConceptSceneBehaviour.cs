@@ -814,8 +814,8 @@ public class ConceptSceneBehaviour : MonoBehaviour {
 			if (!PlayerManager.instance.saveGameInfo.learningEnglish && !correct) {
 				string answer = inputField.text;
 				if (answer.EndsWith ("ing")) {
-					// Replace removes every "ing", not only the ending: "singing" becomes "s".
-					answer = answer.Replace ("ing", string.Empty);
+					// Only the ending is removed: "singing" becomes "sing".
+					answer = answer.Substring (0, answer.Length - 3);
 					correct = conceptWord == answer;
 					if (correct) {
 						inputField.text = answer;

@@ -58,7 +58,7 @@ public class DialogueManager : MonoBehaviour
     
     public void GoToKnot (string knot)
     {
-        
+        story.ResetState ();
         story.ChoosePathString (knot);
         UpdateText ();
     }
@@ -66,11 +66,10 @@ public class DialogueManager : MonoBehaviour
     public void UpdateText ()
     {
         dialogueStrings.Clear ();
-        story.ResetState ();
         if (AnalyticsManager.instance != null)
             AnalyticsManager.instance.levelCount = 0;
-        // This pulls at most 500 lines from the Ink story after resetting its state, so a story
-        // with more lines is cut off there.
+        // This pulls at most 500 lines from the Ink story's current position, so a story with more
+        // lines is cut off there.
         for (int i = 0; i < 500; i++)
         {
             if (story.canContinue)

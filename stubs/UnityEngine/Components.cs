@@ -1,0 +1,157 @@
+// Stand-in for the Unity engine's audio, animation, lighting, rendering, cursor and navigation
+// components: they keep their state, audio prints one line per Play/Stop, nothing is drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float pitch = 1f;
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
+            Console.WriteLine("audio " + name + ": play " + (clip == null ? "nothing" : clip.name));
+        }
+
+        public void PlayOneShot(AudioClip oneShot)
+        {
+            Console.WriteLine("audio " + name + ": play " + (oneShot == null ? "nothing" : oneShot.name));
+        }
+
+        public void Stop()
+        {
+            if (isPlaying)
+                Console.WriteLine("audio " + name + ": stop " + (clip == null ? "nothing" : clip.name));
+            isPlaying = false;
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+
+        /// <summary>Host-facing: the last trigger set.</summary>
+        public string lastTrigger;
+
+        public void SetTrigger(string name) { lastTrigger = name; }
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
+    }
+
+    public class Animation : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+    }
+
+    public enum LightShadows
+    {
+        None,
+        Hard,
+        Soft
+    }
+
+    public class Light : Behaviour
+    {
+        public LightShadows shadows = LightShadows.Soft;
+    }
+
+    public class MeshRenderer : Component
+    {
+        public bool enabled = true;
+        public Material[] sharedMaterials = new Material[0];
+    }
+
+    public class CharacterController : Component
+    {
+        public bool enabled = true;
+    }
+
+    public enum CursorMode
+    {
+        Auto,
+        ForceSoftware
+    }
+
+    public static class Cursor
+    {
+        /// <summary>Host-facing: the texture last set, null for the system cursor.</summary>
+        public static Texture2D current;
+
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { current = texture; }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object
+    {
+        readonly Dictionary<string, float> values = new Dictionary<string, float>();
+
+        public bool SetFloat(string name, float value)
+        {
+            values[name] = value;
+            return true;
+        }
+    }
+}
+
+namespace UnityEngine.AI
+{
+    /// <summary>
+    /// Walks straight over the ground plane to its destination at its speed, each frame, unless stopped;
+    /// there is no navigation mesh, so it is on the mesh while it is enabled.
+    /// </summary>
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f;
+        private Vector3 target;
+        private bool hasPath, stopped;
+
+        public Vector3 destination
+        {
+            get { return hasPath ? target : transform.position; }
+            set
+            {
+                target = value;
+                hasPath = true;
+            }
+        }
+
+        public bool isOnNavMesh { get { return isActiveAndEnabled; } }
+
+        public float remainingDistance
+        {
+            get
+            {
+                if (!hasPath)
+                    return 0f;
+                Vector3 d = target - transform.position;
+                d.y = 0;
+                return d.magnitude;
+            }
+        }
+
+        public void Move(Vector3 offset) { transform.position += offset; }
+        public void Stop() { stopped = true; }
+        public void Resume() { stopped = false; }
+
+        internal void Step()
+        {
+            if (destroyed || !isActiveAndEnabled || stopped || !hasPath)
+                return;
+            Vector3 d = target - transform.position;
+            d.y = 0;
+            float left = d.magnitude, step = speed * Time.deltaTime;
+            if (left < 1e-4f)
+                return;
+            transform.rotation = Quaternion.LookRotation(d);
+            transform.position += d.normalized * Mathf.Min(step, left);
+        }
+    }
+}
