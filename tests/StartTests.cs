@@ -1,0 +1,118 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 1-3: start and save games, the language menu, choosing a language.</summary>
+public class StartTests
+{
+    [Fact]
+    public void MenuShowsNativeAndLearnLanguagesAndHoverTellsTheSentenceCount()
+    {
+        var play = new Play();
+        Assert.DoesNotContain("Spanish", play.Run("wait 0.5", "screen"));
+
+        string screen = play.Run("wait 1.5", "screen");
+        string[] lines = screen.Split('\n');
+        int official = System.Array.FindIndex(lines, l => l.EndsWith(": Official"));
+        int unofficial = System.Array.FindIndex(lines, l => l.EndsWith(": Unofficial"));
+        Assert.True(System.Array.FindIndex(lines, l => l.EndsWith(": English")) < System.Array.FindIndex(lines, l => l.EndsWith(": Deutsch")));
+        Assert.Equal("Label: Spanish", lines[official + 1]);
+        Assert.Equal(new[] { "Label: Arabic", "Label: Russian" }, lines.Skip(unofficial + 1).Take(2));
+
+        Assert.Contains("Details: Russian currently has 6 translated sentences.", play.Run("hover Russian", "screen"));
+        Assert.DoesNotContain("translated sentences", play.Run("unhover Russian", "wait 1", "screen"));
+    }
+
+    [Fact]
+    public void ChoosingALanguageStandsThePlayerUpAndSavesSlotZero()
+    {
+        var play = new Play();
+        play.Run("wait 2", "click Spanish", "wait 3");
+        Assert.Equal("standUp", Play.Find("Model").GetComponent<Animator>().lastTrigger);
+        Vector3 start = PlayerMovement.instance.transform.position;
+        play.Run("walk 0 1 1");
+        Assert.Equal(start, PlayerMovement.instance.transform.position);
+        Assert.NotEqual(new Vector3(-0.66f, 3.8f, 2.5f), CameraBehaviour.instance.transform.position);
+
+        play.Run("wait 3");
+        Assert.Equal(new Vector3(-0.66f, 3.8f, 2.5f), CameraBehaviour.instance.transform.position);
+        play.Run("walk 0 1 1");
+        Assert.True(PlayerMovement.instance.transform.position.z > start.z + 1);
+
+        Assert.Equal("1", play.Saved("numberOfSaveGames"));
+        Assert.Equal("spanish", play.Slot(0).chosenLanguage);
+        Assert.True(play.Slot(0).isLatestSaveGame);
+    }
+
+    [Fact]
+    public void ASecondStartSkipsTheMenuAndLoadsTheLatestSlot()
+    {
+        var first = Play.Spanish();
+        var second = new Play(first.prefs);
+        second.Run("wait 1");
+        Assert.Null(Play.Find("ChooseLanguage"));
+        Assert.Equal("spanish", LocalizationManager.instance.GetLanguage());
+        Assert.Equal(0, PlayerManager.instance.currentSaveGameNumber);
+        second.Run("walk 0 1 1");
+        Assert.True(PlayerMovement.instance.transform.position.z > 1);
+    }
+
+    [Fact]
+    public void ADeutschSpeakerLearnsEnglishWithTheGermanLocale()
+    {
+        var play = new Play();
+        string screen = play.Run("wait 2", "click Deutsch", "wait 0.5", "screen");
+        Assert.Contains("WantToLearn: Ich möchte lernen", screen);
+        Assert.Contains("Label: Englisch", screen);
+        Assert.DoesNotContain("Spanish", screen);
+
+        play.Run("click Englisch", "wait 1");
+        Assert.True(PlayerManager.instance.saveGameInfo.learningEnglish);
+        Assert.Equal("deutsch", PlayerManager.instance.saveGameInfo.chosenLanguage);
+        Assert.Equal("Hase", LocalizationManager.instance.Translate("rabbit"));
+    }
+
+    [Fact]
+    public void AnOldSingleSlotSaveBecomesSlotZero()
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "old-" + System.Guid.NewGuid().ToString("N"));
+        var writer = new StringWriter();
+        new XmlSerializer(typeof(SaveGameInfo)).Serialize(writer, new SaveGameInfo { chosenLanguage = "spanish" });
+        File.WriteAllText(prefs, System.Text.Json.JsonSerializer.Serialize(new { saveGameInfo = writer.ToString() }));
+
+        var play = new Play(prefs);
+        play.Run("wait 1");
+        Assert.Equal("1", play.Saved("numberOfSaveGames"));
+        Assert.True(play.Slot(0).isLatestSaveGame);
+        Assert.Equal("spanish", play.Slot(0).chosenLanguage);
+    }
+
+    [Fact]
+    public void SaveSlotsKeepTheirNumbersWhenOneIsDeleted()
+    {
+        var play = Play.Spanish();
+        var serializer = new XmlSerializer(typeof(SaveGameInfo));
+        foreach (int slot in new[] { 1, 2 })
+        {
+            var writer = new StringWriter();
+            serializer.Serialize(writer, new SaveGameInfo { chosenLanguage = slot == 1 ? "russian" : "arabic" });
+            PlayerPrefs.SetString("multipleSaveGame" + slot, writer.ToString());
+        }
+        PlayerPrefs.SetInt("numberOfSaveGames", 3);
+
+        var next = new Play(play.prefs);
+        Assert.Equal(0, PlayerManager.instance.currentSaveGameNumber);
+        PlayerManager.instance.SetSaveGameAsLatest(2);
+        Assert.True(next.Slot(2).isLatestSaveGame);
+        PlayerManager.instance.DeleteSaveGame(false, 0);
+        Assert.Equal(string.Empty, next.Saved("multipleSaveGame0"));
+
+        new Play(play.prefs).Run("wait 1");
+        Assert.Null(PlayerManager.instance.multipleSaveGames[0]);
+        Assert.Equal("russian", PlayerManager.instance.multipleSaveGames[1].chosenLanguage);
+        Assert.Equal(2, PlayerManager.instance.currentSaveGameNumber);
+        Assert.Equal("arabic", LocalizationManager.instance.GetLanguage());
+    }
+}
