@@ -62,8 +62,8 @@ public static class Scenes
     static void CityScene()
     {
         Ground("street", Vector3.zero, 400);
-        Ground("beach", new Vector3(30, 0.05f, 0), 10);
-        Ground("smallPark", new Vector3(-30, 0.05f, 0), 10);
+        Ground("beach", new Vector3(35, 0.05f, 0), 20);
+        Ground("smallPark", new Vector3(-35, 0.05f, 0), 20);
         var sun = Make("Sun").AddComponent<Light>();
 
         var cameraObject = Make("Main Camera", null, new Vector3(-0.66f, 3.8f, 2.5f));
