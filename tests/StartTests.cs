@@ -60,6 +60,19 @@ public class StartTests
     }
 
     [Fact]
+    public void ALaterStartGivesOutOnlyUnusedLinesWhereThePlayerLeft()
+    {
+        var play = Play.Spanish().TalkToRabbit();
+        play.Run("type rabbit", "key Return", "wait 1", "click Continue", "wait 1");
+        PlayerManager.instance.SaveGame();
+        Vector3 left = PlayerMovement.instance.transform.position;
+
+        new Play(play.prefs).Run("wait 1");
+        Assert.Equal(2, Play.Find("Rabbit").GetComponent<NPCDialogue>().dialogue.Count);
+        Assert.Equal(left, PlayerMovement.instance.transform.position);
+    }
+
+    [Fact]
     public void ADeutschSpeakerLearnsEnglishWithTheGermanLocale()
     {
         var play = new Play();
