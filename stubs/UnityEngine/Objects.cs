@@ -129,13 +129,13 @@ namespace UnityEngine
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             bool engineType = from.GetType().Assembly == typeof(Object).Assembly;
-            for (Type t = from.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
                     bool engineField = f.DeclaringType.Assembly == typeof(Object).Assembly;
-                    if (serialized || engineType || engineField)
+                    if ((serialized || engineType || engineField) && t != typeof(MonoBehaviour))
                         f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
             }
