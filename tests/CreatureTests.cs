@@ -24,6 +24,18 @@ public class CreatureTests
     }
 
     [Fact]
+    public void CreaturesLeftFarBehindAreMovedBackNearThePlayer()
+    {
+        var play = Play.Spanish();
+        Transform player = PlayerMovement.instance.transform;
+        player.position = new Vector3(200, 0, 200);
+        var farAway = NPCMovementManager.instance.npcs.Where(c => Vector3.Distance(c.transform.position, player.position) > 250).ToList();
+        Assert.NotEmpty(farAway);
+        play.Run("wait 4");
+        Assert.All(farAway, c => Assert.True(Vector3.Distance(c.transform.position, player.position) < 100f));
+    }
+
+    [Fact]
     public void ANearCreatureThinksAloudAndItsBubbleStopsItUntilTheNextClick()
     {
         var play = Play.Spanish();
