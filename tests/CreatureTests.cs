@@ -21,6 +21,7 @@ public class CreatureTests
 
         play.Run("wait 20");
         Assert.All(NPCMovementManager.instance.npcs, c => Assert.True(Vector3.Distance(c.transform.position, Vector3.zero) <= 50.5f));
+        Assert.Contains(NPCMovementManager.instance.npcs, c => c.anims[0].GetBool("walking"));
     }
 
     [Fact]

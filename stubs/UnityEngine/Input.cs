@@ -9,10 +9,7 @@ namespace UnityEngine
     {
         None,
         Return,
-        Escape,
-        Space,
-        Backspace,
-        Tab
+        Escape
     }
 
     public static class Input
@@ -114,8 +111,7 @@ namespace UnityEngine.EventSystems
     public enum EventTriggerType
     {
         PointerEnter,
-        PointerExit,
-        PointerClick
+        PointerExit
     }
 
     public class EventTrigger : MonoBehaviour

@@ -45,14 +45,7 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationField.eulerAngles; }
-            set { localRotationField = Quaternion.Euler(value); }
-        }
-
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         /// <summary>Setting the parent keeps the world position and rotation.</summary>
         public Transform parent

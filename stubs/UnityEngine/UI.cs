@@ -21,7 +21,6 @@ namespace UnityEngine.Events
         List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
@@ -158,7 +157,6 @@ namespace TMPro
     {
         Left,
         Right,
-        Center,
         MidlineLeft
     }
 
