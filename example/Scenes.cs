@@ -83,7 +83,6 @@ public static class Scenes
         Make("Model", player.transform).AddComponent<Animator>();
         movement.targetPosition = Make("Feet", player.transform, new Vector3(0, 0.5f, 0)).transform;
         movement.cam = cam;
-        movement.walkingSpeed = 1;
         movement.moveTutorial = Tmp("MoveTutorial", hud, "Walk with the arrow keys.").gameObject;
         movement.moveTutorial.SetActive(false);
         movement.ship = Make("Ship", null, new Vector3(-115, 0, 0)).transform;
@@ -110,7 +109,6 @@ public static class Scenes
         creatures.creaturePrefabs.Add(Creature("Dog"));
         creatures.audioClips.Add(Clip("meow"));
         creatures.audioClips.Add(Clip("woof"));
-        creatures.bubbleCamera = cameraBehaviour.bubbleCam;
         var dayNight = Make("DayNightCycle").AddComponent<DayNightCycleBehaviour>();
         dayNight.dayLength = 120;
 
