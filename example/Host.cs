@@ -215,17 +215,15 @@ public static class Host
     {
         Camera cam = Active().Select(o => o.GetComponent<Camera>()).First(c => c != null && c.enabled);
         Bounds b = target.bounds;
-        for (int i = 0; i < 25; i++)
+        float[] steps = { 0f, -0.45f, 0.45f, -0.9f, 0.9f };
+        foreach (float dx in steps)
         {
-            float x = b.center.x + b.extents.x * 0.9f * (i % 5 - 2) / 2f;
-            float z = b.center.z + b.extents.z * 0.9f * (i / 5 - 2) / 2f;
-            if (i == 0)
+            foreach (float dz in steps)
             {
-                x = b.center.x;
-                z = b.center.z;
+                var point = new Vector3(b.center.x + b.extents.x * dx, b.center.z + b.extents.z * dz, 0);
+                if (Physics.Raycast(cam.ScreenPointToRay(point), out RaycastHit hit, float.MaxValue) && hit.collider == target)
+                    return point;
             }
-            if (Physics.Raycast(cam.ScreenPointToRay(new Vector3(x, z, 0)), out RaycastHit hit, float.MaxValue) && hit.collider == target)
-                return new Vector3(x, z, 0);
         }
         return new Vector3(b.center.x, b.center.z, 0);
     }
