@@ -63,6 +63,14 @@ public sealed class Play
             return doc.RootElement.TryGetProperty(key, out JsonElement value) ? value.ToString() : null;
     }
 
+    /// <summary>A save as PlayerManager stores it.</summary>
+    public static string Xml(SaveGameInfo save)
+    {
+        var writer = new StringWriter();
+        new XmlSerializer(typeof(SaveGameInfo)).Serialize(writer, save);
+        return writer.ToString();
+    }
+
     public SaveGameInfo Slot(int number)
     {
         return (SaveGameInfo)new XmlSerializer(typeof(SaveGameInfo)).Deserialize(new StringReader(Saved("multipleSaveGame" + number)));

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
 
@@ -91,9 +90,7 @@ public class StartTests
     public void AnOldSingleSlotSaveBecomesSlotZero()
     {
         string prefs = Path.Combine(Path.GetTempPath(), "old-" + System.Guid.NewGuid().ToString("N"));
-        var writer = new StringWriter();
-        new XmlSerializer(typeof(SaveGameInfo)).Serialize(writer, new SaveGameInfo { chosenLanguage = "spanish" });
-        File.WriteAllText(prefs, System.Text.Json.JsonSerializer.Serialize(new { saveGameInfo = writer.ToString() }));
+        File.WriteAllText(prefs, System.Text.Json.JsonSerializer.Serialize(new { saveGameInfo = Play.Xml(new SaveGameInfo { chosenLanguage = "spanish" }) }));
 
         var play = new Play(prefs);
         play.Run("wait 1");
@@ -106,13 +103,8 @@ public class StartTests
     public void SaveSlotsKeepTheirNumbersWhenOneIsDeleted()
     {
         var play = Play.Spanish();
-        var serializer = new XmlSerializer(typeof(SaveGameInfo));
-        foreach (int slot in new[] { 1, 2 })
-        {
-            var writer = new StringWriter();
-            serializer.Serialize(writer, new SaveGameInfo { chosenLanguage = slot == 1 ? "russian" : "arabic" });
-            PlayerPrefs.SetString("multipleSaveGame" + slot, writer.ToString());
-        }
+        PlayerPrefs.SetString("multipleSaveGame1", Play.Xml(new SaveGameInfo { chosenLanguage = "russian" }));
+        PlayerPrefs.SetString("multipleSaveGame2", Play.Xml(new SaveGameInfo { chosenLanguage = "arabic" }));
         PlayerPrefs.SetInt("numberOfSaveGames", 3);
 
         var next = new Play(play.prefs);

@@ -14,19 +14,24 @@ namespace UnityEngine
         public void Play()
         {
             isPlaying = true;
-            Console.WriteLine("audio " + name + ": play " + (clip == null ? "nothing" : clip.name));
+            Print("play", clip);
         }
 
         public void PlayOneShot(AudioClip oneShot)
         {
-            Console.WriteLine("audio " + name + ": play " + (oneShot == null ? "nothing" : oneShot.name));
+            Print("play", oneShot);
         }
 
         public void Stop()
         {
             if (isPlaying)
-                Console.WriteLine("audio " + name + ": stop " + (clip == null ? "nothing" : clip.name));
+                Print("stop", clip);
             isPlaying = false;
+        }
+
+        void Print(string what, AudioClip played)
+        {
+            Console.WriteLine("audio " + name + ": " + what + " " + (played == null ? "nothing" : played.name));
         }
     }
 
