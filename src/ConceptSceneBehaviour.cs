@@ -830,6 +830,11 @@ public class ConceptSceneBehaviour : MonoBehaviour {
 				}
 			}
 
+			if (PlayerManager.instance.saveGameInfo.learningEnglish && !correct) {
+				conceptWord = DialogueManager.RemovePunctuation (conceptWord);
+				correct = inputField.text.Equals (conceptWord);
+			}
+
 			// accept the answer with a capital first letter
 			if (PlayerManager.instance.saveGameInfo.learningEnglish && !correct && inputField.text.Length > 0) {
 				// In English mode, a lowercase first letter is accepted when the capitalised
@@ -839,11 +844,6 @@ public class ConceptSceneBehaviour : MonoBehaviour {
 				if (correct) {
 					inputField.text = capitalized;
 				}
-			}
-
-			if (PlayerManager.instance.saveGameInfo.learningEnglish && !correct) {
-				conceptWord = DialogueManager.RemovePunctuation (conceptWord);
-				correct = inputField.text.Equals (conceptWord);
 			}
 
 			if (correct) {

@@ -359,7 +359,7 @@ public class DialogueManager : MonoBehaviour
                     if(!isTranslatedSentence && nativeScriptDic.ContainsKey(translatedWordVersion))
                     {
                         var nativeWord = nativeScriptDic[translatedWordVersion];
-                         if(nativeWord.Equals(originalSentenceString[i]))
+                         if(nativeWord.Equals(RemovePunctuation(originalSentenceString[i])))
                         {
                             // this is native script version word
                             isTranslatedSentence = true;

@@ -10,6 +10,7 @@ public class GuideBehaviour : MonoBehaviour
     public static GuideBehaviour instance;
     public GameObject guide;
     public List<Collider> lockedDistricts = new List<Collider>();
+    bool paused;
 
     void Awake()
     {
@@ -18,16 +19,18 @@ public class GuideBehaviour : MonoBehaviour
 
     public void Init()
     {
-        guide.SetActive(!PlayerManager.instance.saveGameInfo.guideNPCTutorial);
+        guide.SetActive(!paused && !PlayerManager.instance.saveGameInfo.guideNPCTutorial);
     }
 
     public void Pause()
     {
+        paused = true;
         guide.SetActive(false);
     }
 
     public void Continue()
     {
+        paused = false;
         Init();
     }
 

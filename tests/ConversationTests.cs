@@ -106,6 +106,10 @@ public class ConversationTests
 
         play.Run("click Continue");
         Assert.Contains("Rabbit: Is the city good for a rabbit? (No.)\n", PlayerManager.instance.saveGameInfo.usedSentences);
+
+        PlayerManager.instance.SaveGame();
+        new Play(play.prefs).Run("wait 1");
+        Assert.Empty(Play.Find("Rabbit").GetComponent<NPCDialogue>().dialogue);
     }
 
     [Fact]
@@ -135,7 +139,7 @@ public class ConversationTests
         play.Run("wait 2", "click Deutsch", "wait 0.5", "click Englisch", "wait 7");
         string screen = play.TalkToRabbit().Screen();
         Assert.Contains("WordToLearn: Schreibe das deutsche Wort für \"rabbit\"", screen);
-        play.Run("type Hase", "key Return", "wait 1");
+        play.Run("type hase", "key Return", "wait 1");
         Assert.True(Shown("ContinueButton"));
         Assert.Equal("rabbit", PlayerManager.instance.saveGameInfo.vocabTranslated[PlayerManager.instance.saveGameInfo.vocabOriginal.IndexOf("Hase")]);
     }
@@ -156,6 +160,9 @@ public class ConversationTests
         string latin = play.Run("click SwapScript", "screen");
         Assert.Contains("Sentence: Ya <color=#B70000><b>krolik</b></color>.", latin);
         Assert.Contains("ScriptLabel: БГД", latin);
+
+        string learned = play.Run("click SwapScript", "type rabbit", "key Return", "wait 1", "screen");
+        Assert.Contains("Sentence: Я <color=#CC00CCFF><link=id_01>кролик</link></a></color>.", learned);
     }
 
     [Fact]

@@ -34,9 +34,11 @@ public class StartTests
         play.Run("walk 0 1 1");
         Assert.Equal(start, PlayerMovement.instance.transform.position);
         Assert.NotEqual(new Vector3(-0.66f, 3.8f, 2.5f), CameraBehaviour.instance.transform.position);
+        Assert.Null(Play.Find("GuideHint"));
 
         play.Run("wait 3");
         Assert.Equal(new Vector3(-0.66f, 3.8f, 2.5f), CameraBehaviour.instance.transform.position);
+        Assert.NotNull(Play.Find("GuideHint"));
         play.Run("walk 0 1 1");
         Assert.True(PlayerMovement.instance.transform.position.z > start.z + 1);
 
@@ -54,6 +56,7 @@ public class StartTests
         Assert.Null(Play.Find("ChooseLanguage"));
         Assert.Equal("spanish", LocalizationManager.instance.GetLanguage());
         Assert.Equal(0, PlayerManager.instance.currentSaveGameNumber);
+        Assert.NotNull(Play.Find("GuideHint"));
         second.Run("walk 0 1 1");
         Assert.True(PlayerMovement.instance.transform.position.z > 1);
     }
