@@ -35,7 +35,6 @@ public static class Scenes
         dialogue.arabicFont = new TMP_FontAsset("Arabic");
         dialogue.chineseFont = new TMP_FontAsset("Chinese");
         dialogue.japaneseFont = new TMP_FontAsset("Japanese");
-        dialogue.koreanFont = new TMP_FontAsset("Korean");
         dialogue.greekFont = new TMP_FontAsset("Greek");
 
         Make("LocalizationManager").AddComponent<LocalizationManager>().officialLanguages.Add("spanish");
@@ -65,6 +64,10 @@ public static class Scenes
         Ground("beach", new Vector3(35, 0.05f, 0), 20);
         Ground("smallPark", new Vector3(-35, 0.05f, 0), 20);
         var sun = Make("Sun").AddComponent<Light>();
+        var edge = Make("CityEdge", null, new Vector3(0, 0, 199));
+        Box(edge, new Vector3(400, 3, 1));
+        edge.AddComponent<MeshRenderer>();
+        edge.AddComponent<ColliderBehaviour>();
 
         var cameraObject = Make("Main Camera", null, new Vector3(-0.66f, 3.8f, 2.5f));
         cameraObject.transform.eulerAngles = new Vector3(45, 0, 0);
@@ -129,7 +132,6 @@ public static class Scenes
         sign.signPrefab = signPrefab;
         var bridge = Thing("bridge_broken", new Vector3(12, 0, 12));
         bridge.isBrokenBridge = true;
-        movement.brokenBridgeBehaviours.Add(bridge.gameObject.AddComponent<BrokenBridgeBehaviour>());
 
         var gate = Make("GateProgress", hud).AddComponent<GateProgressBehaviour>();
         gate.wordCount = Ui("WordCount", hud).AddComponent<Text>();
@@ -145,7 +147,6 @@ public static class Scenes
         pauseMenu.credits = Ui("Credits", pauseMenu.menu.transform, "Made by the city's developers.");
         pauseMenu.credits.SetActive(false);
         Button("CreditsButton", pauseMenu.menu.transform, "Credits", () => pauseMenu.credits.SetActive(true));
-        pauseMenu.restartWithProgress = Ui("RestartWithProgress", pauseMenu.menu.transform);
         var shadowsToggle = Ui("ShadowsToggle", pauseMenu.menu.transform, "Shadows");
         var toggle = shadowsToggle.AddComponent<Toggle>();
         var shadows = shadowsToggle.AddComponent<PerformanceToggleBehaviour>();
@@ -166,7 +167,7 @@ public static class Scenes
         var variation = Make("PlaythroughVariation");
         variation.AddComponent<PlaythroughVariationBehaviour>();
         Ui("FirstPlaythrough", variation.transform, "A stranger arrives in the city.");
-        Ui("Subsequent", variation.transform, "The city remembers you.");
+        Ui("Subsequent", variation.transform, "The city remembers you.").SetActive(false);
     }
 
     static void ChooseLanguageScene()
@@ -204,7 +205,6 @@ public static class Scenes
         concept.uiParent = Ui("UI", canvas.transform);
         var ui = concept.uiParent.transform;
         concept.speechBubble = Tmp("Sentence", Ui("SpeechBubble", ui).transform, string.Empty);
-        concept.npcSpriteRen = Ui("Portrait", ui).AddComponent<Image>();
         concept.speakerButton = Button("Speaker", ui, "Listen", concept.PlayAudioRecordingAgain).gameObject;
         concept.speakerButton.SetActive(false);
         concept.swapScriptButton = Button("SwapScript", ui, null, concept.SwapScripts).gameObject;

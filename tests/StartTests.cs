@@ -10,7 +10,11 @@ public class StartTests
     public void MenuShowsNativeAndLearnLanguagesAndHoverTellsTheSentenceCount()
     {
         var play = new Play();
-        Assert.DoesNotContain("Spanish", play.Run("wait 0.5", "screen"));
+        string first = play.Run("wait 0.5", "screen");
+        Assert.DoesNotContain("Spanish", first);
+        Assert.Contains("FirstPlaythrough: A stranger arrives in the city.", first);
+        Assert.DoesNotContain("The city remembers you.", first);
+        Assert.False(Play.Find("CityEdge").GetComponent<MeshRenderer>().enabled);
 
         string screen = play.Run("wait 1.5", "screen");
         string[] lines = screen.Split('\n');

@@ -95,11 +95,8 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        readonly Dictionary<string, float> values = new Dictionary<string, float>();
-
         public bool SetFloat(string name, float value)
         {
-            values[name] = value;
             return true;
         }
     }

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None,
         Return,
         Escape
     }

@@ -36,7 +36,6 @@ namespace UnityEngine
             return m > maxLength ? new Vector2(v.x / m * maxLength, v.y / m * maxLength) : v;
         }
 
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         internal static string F(float f) { return f.ToString("F2", CultureInfo.InvariantCulture); }
     }

@@ -43,11 +43,6 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Copy(original, null, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return Copy(original, parent, null);
@@ -178,12 +173,6 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         public bool CompareTag(string t) { return owner.tag == t; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
@@ -256,8 +245,6 @@ namespace UnityEngine
             if (value)
                 Engine.AwakeTree(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         internal T Attach<T>(T c) where T : Component
         {

@@ -35,8 +35,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider.transform; } }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -60,7 +58,7 @@ namespace UnityEngine
                 if (d >= 0 && d <= maxDistance && d < best)
                 {
                     best = d;
-                    hit = new RaycastHit { collider = c, point = ray.origin + ray.direction * d, distance = d };
+                    hit = new RaycastHit { collider = c };
                 }
             }
             return hit.collider != null;
