@@ -28,9 +28,9 @@ public class AssignDialogueBehaviour : MonoBehaviour
         foreach (string line in DialogueManager.instance.dialogueStrings)
         {
             // A question line is stored with the chosen answer only, so it is compared up to its "(".
-            string question = line.Split('(')[0];
+            string question = line.Split('(')[0] + "(";
             if (PlayerManager.instance.saveGameInfo.usedSentences.Contains(line)
-                || (line.Contains("(") && PlayerManager.instance.saveGameInfo.usedSentences.Exists(used => used.Contains("(") && used.Split('(')[0] == question)))
+                || (line.Contains("(") && PlayerManager.instance.saveGameInfo.usedSentences.Exists(used => used.StartsWith(question, System.StringComparison.Ordinal))))
             {
                 continue;
             }
