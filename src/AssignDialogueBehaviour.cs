@@ -25,12 +25,14 @@ public class AssignDialogueBehaviour : MonoBehaviour
             }
         }
 
+        List<string> usedSentences = PlayerManager.instance.saveGameInfo.usedSentences;
         foreach (string line in DialogueManager.instance.dialogueStrings)
         {
             // A question line is stored with the chosen answer only, so it is compared up to its "(".
-            string question = line.Split('(')[0] + "(";
-            if (PlayerManager.instance.saveGameInfo.usedSentences.Contains(line)
-                || (line.Contains("(") && PlayerManager.instance.saveGameInfo.usedSentences.Exists(used => used.StartsWith(question, System.StringComparison.Ordinal))))
+            int answers = line.IndexOf('(');
+            string question = answers < 0 ? null : line.Substring(0, answers + 1);
+            if (question == null ? usedSentences.Contains(line)
+                : usedSentences.Exists(used => used.StartsWith(question, System.StringComparison.Ordinal)))
             {
                 continue;
             }
