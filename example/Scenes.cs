@@ -98,6 +98,7 @@ public static class Scenes
 
         var guide = Make("Guide").AddComponent<GuideBehaviour>();
         guide.guide = Tmp("GuideHint", hud, "Click a character to talk to it.").gameObject;
+        guide.guide.SetActive(false);
         var district = Box(Make("LockedDistrict", null, new Vector3(0, -50, -130)), new Vector3(400, 100, 60));
         district.enabled = false;
         guide.lockedDistricts.Add(district);

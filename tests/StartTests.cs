@@ -14,6 +14,7 @@ public class StartTests
         Assert.DoesNotContain("Spanish", first);
         Assert.Contains("FirstPlaythrough: A stranger arrives in the city.", first);
         Assert.DoesNotContain("The city remembers you.", first);
+        Assert.DoesNotContain("GuideHint", first);
         Assert.False(Play.Find("CityEdge").GetComponent<MeshRenderer>().enabled);
 
         string screen = play.Run("wait 1.5", "screen");
