@@ -344,12 +344,14 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour
             DialogueManager.instance.currentNativeFont = DialogueManager.instance.latinFont;
             wantToLearnText.font = DialogueManager.instance.latinFont;
             wantToLearnText.text = "I want to learn";
-            Destroy(officialParent.gameObject);
+            if (officialParent != null)
+                Destroy(officialParent.gameObject);
             CreateButtons();
         }
         else
         {
-            Destroy(officialParent.gameObject);
+            if (officialParent != null)
+                Destroy(officialParent.gameObject);
             Mgl.I18n.SetPath("ToEnglish/");
             Debug.Log(langName);
 

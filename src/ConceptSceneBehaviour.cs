@@ -61,7 +61,7 @@ public class ConceptSceneBehaviour : MonoBehaviour {
 
 	void Start () {
 		// fix for different screen resolutions
-		canvasScaler.referenceResolution = new Vector2(700 - 200*PlayerManager.instance.saveGameInfo.textSize, canvasScaler.referenceResolution.x);
+		canvasScaler.referenceResolution = new Vector2(700 - 200*PlayerManager.instance.saveGameInfo.textSize, canvasScaler.referenceResolution.y);
 		continueText = continueButton.GetComponentInChildren<Text>();
 		SetStartingLives ();
 		// The first queued line has the form "Speaker: sentence"; the speaker name before the
@@ -610,7 +610,7 @@ public class ConceptSceneBehaviour : MonoBehaviour {
 			wordsPool.Remove (word);
 		}
 		// The correct word goes at a random index among the three choices.
-		randomWords.Insert (UnityEngine.Random.Range (0, randomWords.Count), wordToSelect);
+		randomWords.Insert (UnityEngine.Random.Range (0, randomWords.Count + 1), wordToSelect);
 
 		if(usingNativeScript){
 			selectWordExplanation.text = "What do you think \"" + wordToLearnNativeScript + "\" means?";
@@ -716,16 +716,16 @@ public class ConceptSceneBehaviour : MonoBehaviour {
 		} else {
 			dif *= -1;
 			for (int i = 0; i < dif; i++) {
-				prefabLives--;
-				// Every loop pass also subtracts the hearts that are already hidden, so the index
-				// lands on the last visible heart.
+				int index = prefabLives - 1;
+				// Each pass subtracts the hearts that are already hidden, so the index lands on the
+				// last visible heart.
 				foreach(Transform heart in livesParent.transform){
 					if (!heart.gameObject.activeSelf) {
-						prefabLives--;
+						index--;
 					}
 				}
 
-				Transform child = livesParent.transform.GetChild (prefabLives);
+				Transform child = livesParent.transform.GetChild (index);
 				child.gameObject.SetActive (false);
 			}
 		}
@@ -806,7 +806,8 @@ public class ConceptSceneBehaviour : MonoBehaviour {
 			// accept synonyms of the concept word
 			if (!correct && ConceptDictionary.synonyms.ContainsValue (inputField.text) && !PlayerManager.instance.saveGameInfo.learningEnglish) {
 				string synonymKey = ConceptDictionary.synonyms.FirstOrDefault (x => x.Value == inputField.text).Key;
-				conceptWord = ConceptDictionary.synonyms [synonymKey];
+				if (synonymKey.ToLower ().Equals (conceptWord.ToLower ()))
+					conceptWord = ConceptDictionary.synonyms [synonymKey];
 				correct = inputField.text.ToLower ().Equals (conceptWord.ToLower ());
 			}
 

@@ -267,21 +267,19 @@ public class DialogueManager : MonoBehaviour
                     // add \b on both sides in Arabic it causes problems
                     if (LocalizationManager.instance.GetLanguage().ToLower().StartsWith("russian") && wordToLearn.Contains("\'"))
                     {
-                        pattern = string.Format("{0}", wordToLearn);
+                        pattern = string.Format("{0}", Regex.Escape(wordToLearn));
                     } 
                     else
                     {
                         // The \b anchors keep a word from being coloured inside a longer word.
                         // They are left off for native script, and for Russian words that contain
-                        // an apostrophe, because \b fails next to those characters. The word goes
-                        // into the pattern as is, so regex metacharacters in it are read as regex
-                        // syntax.
-                        pattern = string.Format(@"\b{0}\b", wordToLearn);
+                        // an apostrophe, because \b fails next to those characters.
+                        pattern = string.Format(@"\b{0}\b", Regex.Escape(wordToLearn));
                     }
                 }
                 else
                 {
-                    pattern = string.Format(@"{0}", wordToLearn);
+                    pattern = string.Format(@"{0}", Regex.Escape(wordToLearn));
                 }
 
                 dialogue = Regex.Replace(dialogue, pattern, bullshit);
@@ -413,16 +411,16 @@ public class DialogueManager : MonoBehaviour
                         // add \b on both sides in Arabic it causes problems
                         if (LocalizationManager.instance.GetLanguage().ToLower().StartsWith("russian") && colorizedWord.Contains("\'"))
                         {
-                            pattern = string.Format("{0}", colorizedWord);
+                            pattern = string.Format("{0}", Regex.Escape(colorizedWord));
                         }
                         else
                         {
-                            pattern = string.Format(@"\b{0}\b", colorizedWord);
+                            pattern = string.Format(@"\b{0}\b", Regex.Escape(colorizedWord));
                         }
                     }
                     else
                     {
-                        pattern = string.Format(@"{0}", colorizedWord);
+                        pattern = string.Format(@"{0}", Regex.Escape(colorizedWord));
                     }
 
 
@@ -449,7 +447,7 @@ public class DialogueManager : MonoBehaviour
 
                 hexColor = "<color=#" + hexColor + "><link=id_01>";
                 string colorTag = hexColor + translatedWord + "</link></a></color>";
-                string pattern = string.Format(@"\b{0}\b", translatedWord);
+                string pattern = string.Format(@"\b{0}\b", Regex.Escape(translatedWord));
                 dialogue = Regex.Replace(dialogue, pattern, colorTag);
                 if (!dialogue.Contains(translatedWord))
                 {
@@ -457,7 +455,7 @@ public class DialogueManager : MonoBehaviour
                     string upperCaseVersion = translatedWord.Substring(0, 1).ToUpper() + translatedWord.Substring(1, translatedWord.Length - 1);
                     translatedWord = upperCaseVersion;
 
-                    pattern = string.Format(@"\b{0}\b", upperCaseVersion);
+                    pattern = string.Format(@"\b{0}\b", Regex.Escape(upperCaseVersion));
                     colorTag = hexColor + upperCaseVersion + "</link></a></color>";
                     dialogue = Regex.Replace(dialogue, pattern, colorTag);
                 }
@@ -697,8 +695,7 @@ public class DialogueManager : MonoBehaviour
 
         string lastChar = ConceptSceneBehaviour.lastChar.ToLower();
         // Spanish and French voices are raised to 1.1 for characters not in the male list. Other
-        // languages are lowered to 0.9 for male characters. Any other case leaves the pitch as it
-        // was, so a value from an earlier line can carry over.
+        // languages are lowered to 0.9 for male characters. Any other case speaks at pitch 1.
         if (langIsHighPitched && !maleCharacters.Contains(lastChar))
         {
             AudioManagerBehaviour.instance.talkingAudioSource.pitch = 1.1f;
@@ -707,6 +704,10 @@ public class DialogueManager : MonoBehaviour
             if ( (!langIsHighPitched) && maleCharacters.Contains(lastChar))
         {
             AudioManagerBehaviour.instance.talkingAudioSource.pitch = 0.9f;
+        }
+        else
+        {
+            AudioManagerBehaviour.instance.talkingAudioSource.pitch = 1f;
         }
         
     }

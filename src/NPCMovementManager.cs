@@ -388,9 +388,10 @@ public class NPCMovementManager : MonoBehaviour
             // The agent is disabled while the transform is moved and re-enabled afterwards,
             // otherwise the agent does not take the new position.
             npc.navMeshAgent.enabled = false;
-            // Throws if no point in the spawn ring qualifies, leaving the agent disabled and the
-            // busy flag set.
-            npc.transform.position = MoreDistantDestinations(npc.transform.position).position;
+            // Stays where it is when no point in the spawn ring qualifies.
+            Transform moreDistantDestination = MoreDistantDestinations(npc.transform.position);
+            if (moreDistantDestination != null)
+                npc.transform.position = moreDistantDestination.position;
             npc.navMeshAgent.enabled = true;
             npc.WearRandomAccessory();
             AddNPC(npc);

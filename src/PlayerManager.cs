@@ -146,8 +146,8 @@ public class PlayerManager : MonoBehaviour
                     Debug.Log("creating new savegame from menu");
                     numberOfSaveGames = PlayerPrefs.GetInt("numberOfSaveGames");
 
-                    // The count stored is reused as the new slot index but not incremented, so the
-                    // next load reads one slot fewer than exist.
+                    // The count stored is reused as the new slot index; it goes up when the player
+                    // chooses this save's language (ChooseLanguageSceneBehaviour.SelectLanguage).
                     PlayerPrefs.SetString("multipleSaveGame" + numberOfSaveGames, serializedInfo);
                     PlayerPrefs.SetInt("numberOfSaveGames", numberOfSaveGames);
 
@@ -194,6 +194,7 @@ public class PlayerManager : MonoBehaviour
         if (!startingNewGame)
         {
             saveGameInfo.isLatestSaveGame = true;
+            UnflagOtherSaveGames(currentSaveGameNumber);
         }
         saveGameInfo.lastPosition = PlayerMovement.instance.transform.position;
         var serializer = new XmlSerializer(typeof(SaveGameInfo));
@@ -217,6 +218,7 @@ public class PlayerManager : MonoBehaviour
 
     public void SetSaveGameAsLatest(int index) {
         multipleSaveGames[index].isLatestSaveGame = true;
+        UnflagOtherSaveGames(index);
 
         var serializer = new XmlSerializer(typeof(SaveGameInfo));
         var writer = new StringWriter();
@@ -225,6 +227,23 @@ public class PlayerManager : MonoBehaviour
 
         Debug.Log(multipleSaveGames);
         PlayerPrefs.SetString("multipleSaveGame" + index, writer.ToString());
+    }
+
+    /// <summary>
+    /// Only one slot is flagged latest, since loading takes the first flagged slot.
+    /// </summary>
+    private void UnflagOtherSaveGames(int index)
+    {
+        for (int i = 0; i < multipleSaveGames.Count; i++)
+        {
+            if (i != index && multipleSaveGames[i] != null && multipleSaveGames[i].isLatestSaveGame)
+            {
+                multipleSaveGames[i].isLatestSaveGame = false;
+                var writer = new StringWriter();
+                new XmlSerializer(typeof(SaveGameInfo)).Serialize(writer, multipleSaveGames[i]);
+                PlayerPrefs.SetString("multipleSaveGame" + i, writer.ToString());
+            }
+        }
     }
 
     public void DeleteSaveGame(bool newGamePlus, int index = 0)

@@ -199,8 +199,6 @@ public class PlayerMovement : MonoBehaviour {
         Ray shootRay = cam.ScreenPointToRay(Input.mousePosition);
 
         if (Input.GetMouseButtonUp(0)) {
-            AudioManagerBehaviour.instance.StartWalking();
-
             RaycastHit shootHit;
             if (Physics.Raycast(shootRay, out shootHit, 100)) {
                 // Any click except on a thought bubble lets a paused NPC walk on.
@@ -211,6 +209,7 @@ public class PlayerMovement : MonoBehaviour {
                     targetedNPC = shootHit.transform;
                     npcDialogue = targetedNPC.GetComponent<NPCDialogue>();
                     if (npcDialogue.canTalkTo) {
+                        AudioManagerBehaviour.instance.StartWalking();
                         stopped = false;
                         walking = true;
                         justStartedWalking = false;

@@ -46,7 +46,9 @@ public class PopUpBehaviour : MonoBehaviour {
         }
         foreach(MeshRenderer m in children)
         {
-            meshes.Add(m);
+            // The search of the children also returns the object's own renderers.
+            if (!meshes.Contains(m))
+                meshes.Add(m);
         }
 
         // Renderers named DONTOUTLINE are removed after collection to avoid changing the list
@@ -129,11 +131,10 @@ public class PopUpBehaviour : MonoBehaviour {
             return;
         }
 
-        // Movement is blocked until the pop-up is hidden, which Update handles.
-        PlayerMovement.instance.showingPopUp = true;
-        PlayerMovement.instance.canMove = false;
-
         if (hasTranslation) {
+            // Movement is blocked until the pop-up is hidden, which Update handles.
+            PlayerMovement.instance.showingPopUp = true;
+            PlayerMovement.instance.canMove = false;
             if(isSign) {
                 SignsBehaviour.instance.AddSign(signPrefab);
                 // A sign can be collected only once; the object is hidden afterwards.

@@ -19,6 +19,7 @@ public class CityTests
 
         Assert.Contains("audio Footsteps: play sand", play.Run("walk 1 0 17"));
         Assert.Contains("audio Footsteps: play grass", play.Run("walk -1 0 32"));
+        Assert.DoesNotContain("Footsteps", play.Run("click street", "wait 1"));
     }
 
     [Fact]
@@ -76,6 +77,8 @@ public class CityTests
         Assert.DoesNotContain("cursor: hand", screen);
         Assert.DoesNotContain("Word: Trashcan", screen);
         Assert.DoesNotContain("Trashcan", PlayerManager.instance.saveGameInfo.vocabOriginal);
+        play.Run("walk 0 1 1");
+        Assert.True(PlayerMovement.instance.transform.position.z > 1);
     }
 
     [Fact]

@@ -60,6 +60,24 @@ public class ConversationTests
     }
 
     [Fact]
+    public void TheSynonymOfAnotherWordIsWrong()
+    {
+        var play = Play.Spanish().TalkToRabbit();
+        play.Run(AnswerFirstLine.Concat(AnswerSecondLine).ToArray());
+        Assert.Contains("WordToLearn: Try again", play.Run("type bunny", "key Return", "wait 1", "screen"));
+        Assert.Equal(1, Hearts());
+    }
+
+    [Fact]
+    public void HeartsBeyondTheMaximumAreHidden()
+    {
+        var play = Play.Spanish();
+        PlayerManager.instance.maxLives = 0;
+        play.TalkToRabbit();
+        Assert.Equal(0, Hearts());
+    }
+
+    [Fact]
     public void HelpShowsTheThirdPictureForAHeartAndNoHeartsEndTheGame()
     {
         var play = Play.Spanish().TalkToRabbit();
@@ -77,10 +95,13 @@ public class ConversationTests
     public void TheChooseWordGameColoursTheChoiceAndSavesTheRightWord()
     {
         var play = Play.Spanish().TalkToRabbit();
-        string screen = play.Run(AnswerFirstLine.Concat(new[] { "screen" }).ToArray());
+        play.Run(AnswerFirstLine.Take(3).ToArray());
+        Random.InitState(1);
+        string screen = play.Run(AnswerFirstLine.Skip(3).Concat(new[] { "screen" }).ToArray());
         Assert.Contains("ChooseWordPrompt: What do you think \"Como\" means?", screen);
         var buttons = Play.Find("ButtonParent").transform.Cast<Transform>().ToList();
         Assert.Equal(3, buttons.Count);
+        Assert.Equal("i eat", buttons[2].GetComponentInChildren<Text>().text);
         Transform right = buttons.Single(b => b.GetComponentInChildren<Text>().text == "i eat");
         Transform wrong = buttons.First(b => b != right);
 

@@ -34,6 +34,10 @@ public class CreatureTests
         Assert.NotEmpty(farAway);
         play.Run("wait 4");
         Assert.All(farAway, c => Assert.True(Vector3.Distance(c.transform.position, player.position) < 100f));
+
+        player.position = new Vector3(5000, 0, 5000);
+        play.Run("wait 4");
+        Assert.All(NPCMovementManager.instance.npcs, c => Assert.True(c.navMeshAgent.enabled && !c.busyReachingDestination));
     }
 
     [Fact]

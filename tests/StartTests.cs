@@ -119,6 +119,11 @@ public class StartTests
         Assert.Equal(0, PlayerManager.instance.currentSaveGameNumber);
         PlayerManager.instance.SetSaveGameAsLatest(2);
         Assert.True(next.Slot(2).isLatestSaveGame);
+        Assert.False(next.Slot(0).isLatestSaveGame);
+        next.Run("wait 1");
+        PlayerManager.instance.SaveGame();
+        Assert.False(next.Slot(2).isLatestSaveGame);
+        PlayerManager.instance.SetSaveGameAsLatest(2);
         PlayerManager.instance.DeleteSaveGame(false, 0);
         Assert.Equal(string.Empty, next.Saved("multipleSaveGame0"));
 
